@@ -77,7 +77,6 @@ namespace UnityEngine {
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public Transform transform => gameObject.transform;
 		public Rigidbody rigidbody => gameObject.rigidbody;
-		public Renderer renderer => gameObject.renderer;
 		public AudioSource audio => GetComponent<AudioSource>();
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 	}
