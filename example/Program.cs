@@ -29,9 +29,7 @@ public static class Program {
 					Input.pressed.Add(words[1]);
 					break;
 				case "run" when words.Length == 2:
-					for (int i = (int)Math.Round(Number(words[1]) / Time.deltaTime); i > 0 && !Engine.quit; i--) {
-						Engine.Frame();
-					}
+					Run(Number(words[1]));
 					break;
 				case "state":
 					State();
@@ -43,6 +41,15 @@ public static class Program {
 			} catch (FormatException) {
 				Console.WriteLine(Usage);
 			}
+		}
+	}
+
+	/// <summary>
+	/// Runs the frames of that many seconds, or until the game quits.
+	/// </summary>
+	public static void Run(float seconds) {
+		for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0 && !Engine.quit; i--) {
+			Engine.Frame();
 		}
 	}
 

@@ -36,11 +36,7 @@ public class GameTests {
 
 	private static List<CubeMovement> Characters => Engine.All<CubeMovement>();
 
-	private static void Run(float seconds) {
-		for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--) {
-			Engine.Frame();
-		}
-	}
+	private static void Run(float seconds) => Program.Run(seconds);
 
 	/// <summary>
 	/// Opens the stage as an extinction does: the Thwomp goes from stage 3 on, and a round spawns.
