@@ -345,7 +345,7 @@ public class CubeMovement : MonoBehaviour {
 			} else if (characterName == "4") {
 				elapsedTimeSinceChange += Time.deltaTime;
 				if (elapsedTimeSinceChange > 1.5f) {
-					int randomBlinkMove = Random.Range(0, 5);
+					int randomBlinkMove = Random.Range(0, 6);
 					rigidbody.transform.position = pikaBlinkLocs[randomBlinkMove];
 					Vector2 newVel = Random.insideUnitCircle * speed;
 					rigidbody.AddForce(newVel, ForceMode.Impulse);

@@ -4,7 +4,7 @@ public class CubeSpawner : MonoBehaviour {
 	public GameObject[] prefabs = new GameObject[7];
 	private float nextSpawn;
 	private float spawnRate = 0.7f;
-	private int charNumber;
+	private static int charNumber;
 	/// <summary>
 	/// Static, so every spawner shares the round count and the spawnMore flag.
 	/// </summary>
@@ -60,6 +60,12 @@ public class CubeSpawner : MonoBehaviour {
 	}
 
 	public static void SpawnNewRound() {
+		// Stage 1 counted all its characters up front; those it had not spawned when it ended never come.
+		if (Global.generation == 2) {
+			for (int i = numSpawns * 7 + charNumber; i < Global.numOfEachCharacter * 7; i++) {
+				Global.numCharsLeft[i % 7]--;
+			}
+		}
 		spawnMore = true;
 		numSpawns = 0;
 		// From stage 4 on, each new round spawns one fewer of each type.

@@ -189,7 +189,8 @@ public class GameTests {
 		Assert.Equal(1f, visuals[1].renderer.material.color.a);
 		Assert.Equal(4, Characters.Count(c => c.charNumber == 3));
 		Assert.DoesNotContain(Characters, c => c.charNumber == 1);
-		Assert.Equal(4 + 4, Global.numCharsLeft[2]);
+		// Each count left is the characters alive of that type: those stage 1 never spawned are not counted.
+		Assert.Equal(Enumerable.Range(2, 6).Select(n => Characters.Count(c => c.charNumber == n)), Global.numCharsLeft.Skip(1));
 	}
 
 	[Fact]
