@@ -420,20 +420,20 @@ public class CubeMovement : MonoBehaviour {
 			// Stage 4 adds a push away from the mouse point on the z = 0 plane to the pull toward
 			// the random target.
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-			float distance2;
-			_plane.Raycast(ray, out distance2);
+			float rayDistance;
+			_plane.Raycast(ray, out rayDistance);
 			var direction = _targetPosition - transform.position;
-			var direction2 = transform.position - (ray.origin + ray.direction * distance2);
+			var direction2 = transform.position - (ray.origin + ray.direction * rayDistance);
 			var distance = direction.magnitude;
 			direction /= distance;
 			direction *= Mathf.Min(distance * 2, 50);
-			var distance2_2 = direction2.magnitude;
-			direction2 /= distance2_2;
+			var distance2 = direction2.magnitude;
+			direction2 /= distance2;
 			// Push away is 400 - 5 * distance: 20 away gives 300. From 80 away it would turn
 			// negative and pull inward, so it is held at 0.01.
-			distance2_2 = 400 - distance2_2 * 5;
-			if (distance2_2 < 0) { distance2_2 = 0.01f; }
-			direction2 *= Mathf.Min(distance2_2, 400);
+			distance2 = 400 - distance2 * 5;
+			if (distance2 < 0) { distance2 = 0.01f; }
+			direction2 *= Mathf.Min(distance2, 400);
 			var direction3 = direction + direction2;
 			var distance3 = direction3.magnitude;
 			direction3 /= distance3;
