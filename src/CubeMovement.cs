@@ -409,7 +409,7 @@ public class CubeMovement : MonoBehaviour {
 			direction /= distance;
 			// Pull toward the target is min(2 * distance, 100): 30 away gives 60, 80 away gives
 			// 100.
-			direction *= Mathf.Min(distance * 2, physicsImpactThreshold);
+			direction *= Mathf.Min(distance * 2, 100);
 			rigidbody.AddForce(direction);
 		} else if (Global.generation == 4) {
 			_accumulation += Time.deltaTime;
